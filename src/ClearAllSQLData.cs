@@ -1,0 +1,23 @@
+using RenlaVia.CS.Common;
+using UnityEngine;
+using Zenject;
+
+public class ClearAllSQLData : NodeCompleteAction
+{
+    [Inject] SQLHandler _ch;
+    [Inject] GameSceneManager _gsm;
+
+    public override string GetTypeName()
+    {
+        return "数据相关/清除所有数据";
+    }
+
+    public override void OnComplete()
+    {
+        // Deletes every stored record, then resets activation so the scene matches the empty
+        // store.
+        _ch.DeleteAllData();
+        _gsm.ReSetActivation();
+        FinishActing = true;
+    }
+}

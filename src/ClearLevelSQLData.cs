@@ -1,0 +1,29 @@
+using RenlaVia.CS.Common;
+using UnityEngine;
+using Zenject;
+
+public class ClearLevelSQLData : NodeCompleteAction
+{
+    [Inject] SQLHandler _ch;
+    [Inject] GameSceneManager _gsm;
+
+    public bool ClearAll;
+    public int SaveSlotId;
+
+    public override string GetTypeName()
+    {
+        return "数据相关/清除关卡数据";
+    }
+
+    public override void OnComplete()
+    {
+        // ClearAll wipes temporary data for every slot; otherwise only SaveSlotId is cleared.
+        // System data is kept either way.
+        if(ClearAll)
+            _ch.DeleteAllTempData();
+        else
+            _ch.DeleteTempData(SaveSlotId);
+        _gsm.ReSetActivation();
+        FinishActing = true;
+    }
+}

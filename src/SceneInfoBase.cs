@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class SceneInfoBase : ScriptableObject
+{
+    public GameObject SceneGo;
+}
