@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using RenlaVia.CS.Common;
 using UnityEngine;
 
 public class ActivationAction : NodeCompleteAction

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using RenlaVia.CS.Common;
 using UnityEngine;
 
 public class ActivationCheck : MonoBehaviour, INodeCompletionCheck, INodeControllerComponent

@@ -1,4 +1,3 @@
-using RenlaVia.CS.Common;
 using Zenject;
 
 public class BlackScreenAction : NodeCompleteAction

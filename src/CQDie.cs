@@ -77,7 +77,7 @@ public class CQDie : NodeCompleteAction
 
             int totalMinutes = ES3.Load<int>("level" + lm.nowlevel + "TotalMinutes", 0);       
                
-            // Assumes the level's Start key was saved earlier. Part minutes round up, so 0.2
+            // LevelManager.LoadLevel saved the level's Start key. Part minutes round up, so 0.2
             // minutes counts as 1.
             TimeSpan t = DateTime.Now - DateTime.Parse(ES3.Load<string>("level" + lm.nowlevel + "Start"));
             totalMinutes += Mathf.CeilToInt((float)(t.TotalMinutes));

@@ -1,4 +1,3 @@
-using RenlaVia.CS.Common;
 
 public class CheckCheckpointAction : NodeCompleteAction
 {

@@ -1,4 +1,3 @@
-using RenlaVia.CS.Common;
 using UnityEngine;
 using Zenject;
 

@@ -1,5 +1,4 @@
 using System;
-using RenlaVia.CS.Common;
 using UnityEngine;
 using Zenject;
 

@@ -109,12 +109,12 @@ public class GameSceneManager : MonoBehaviour
 
     public async Task ShowFeature(GameObject Feature)
     {
-
+        _container.InstantiatePrefab(Feature, FeatureRoot.transform);
     }
 
     public async Task CloseCurrentFeature()
     {
-
+        FeatureRoot.Children().Destroy();
     }
 
     public async Task ShowScene(SceneInfoBase scene)

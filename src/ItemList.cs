@@ -384,7 +384,7 @@ public class ItemList : MonoBehaviour {
             // don't rerun it.
             ASCSDKInterface.Instance.OnVideoCallBack = delegate (CallBackStatus status)
             {
-                if (status == CallBackStatus.Success)
+                if (status == CallBackStatus.SUCCESS)
                 {
                     tdc.OnEvent("激励视频");
                     print("统计数据发送完成");

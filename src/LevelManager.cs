@@ -16,6 +16,8 @@ public class LevelManager : IInitializable
     public void LoadLevel(int i)
     {
         nowlevel = i;
+        // CQWin and CQDie read this to count the time played.
+        ES3.Save("level" + i + "Start", System.DateTime.Now.ToLongTimeString());
 
         // Throws when no SceneInfo has this level number.
         gsm.ShowScene(Levels[i]);

@@ -36,7 +36,6 @@ public class LevelPanelManager : MonoBehaviour {
 
     public void OnStartClick()
     {
-        ES3.Save("level" + nowLevel + "Start", System.DateTime.Now.ToLongTimeString());
         levelmanager.LoadLevel(nowLevel);
         if (!GameSceneManager.instance.removeAds.IsComplete)
         {
@@ -46,7 +45,7 @@ public class LevelPanelManager : MonoBehaviour {
         GetGamePanel().gameObject.SetActive(true);
         // NewLevels holds comma-terminated level numbers; empty entries are skipped and the
         // started level dropped, e.g. "3,5,7," at level 5 becomes "3,7,".
-        string[] newlevels = ES3.Load<string>("NewLevels").Split(',');
+        string[] newlevels = ES3.Load<string>("NewLevels", "1,2,3").Split(',');
         string str = "";
         foreach (var newlevel in newlevels)
         {

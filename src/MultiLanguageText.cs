@@ -1,5 +1,4 @@
 using UnityEngine;
-using I2.Loc;
 
 /// <summary>
 /// One text per language; TextArea gives each a multiline editor field.

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
 using DG.Tweening;
-using RenlaVia.CS.Common;
 using UnityEngine;
 
 public class PlayDoTweenAnimationAction : NodeCompleteAction

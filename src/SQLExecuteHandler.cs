@@ -74,9 +74,11 @@ public class SQLExecuteHandler
         _command.Parameters.Clear();
         _command.CommandText = "SELECT name FROM sqlite_master WHERE name=" + AddParameter(SQL_TABLE_NAME);
         _reader = _command.ExecuteReader();
+        var exists = _reader.Read();
+        _reader.Close();
         // No row in sqlite_master means the table does not exist yet, so it is built from ColDatas
         // in their given order.
-        if (!_reader.Read())
+        if (!exists)
         {
             Debug.Log("SQLiter - Creating new SQLite table " + SQL_TABLE_NAME);
             _command.CommandText = "DROP TABLE IF EXISTS " + SQL_TABLE_NAME;
@@ -113,8 +115,6 @@ public class SQLExecuteHandler
         {
             Debug.Log("SQLiter - SQLite table " + SQL_TABLE_NAME + " was found");
         }
-
-        _reader.Close();
     }
 
     /// <summary>
@@ -198,9 +198,11 @@ public class SQLExecuteHandler
             var data = ColDatas.ElementAt(index);
             string result = _reader.GetString(index);
             data.Value = result;
+            _reader.Close();
             return data;
         }
 
+        _reader.Close();
         Debug.Log("GetData Error: Can't find data.");
         return null;
     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UniRx;
 using System.Linq;
-using RenlaVia.CS.Common;
 using UnityEngine;
 
 public class StepAction : NodeCompleteAction

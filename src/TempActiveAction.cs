@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using RenlaVia.CS.Common;
 using UnityEngine;
 
 public class TempActiveAction : NodeCompleteAction

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using RenlaVia.CS.Common;
 using UnityEngine;
 
 public class TempDisableAction : NodeCompleteAction

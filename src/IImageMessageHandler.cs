@@ -1,0 +1,4 @@
+public interface IImageMessageHandler : IMessageHandler
+{
+    void ShowMessage(MessageManager.ImageMessage message);
+}

@@ -1,0 +1,5 @@
+public interface IMessageHandler
+{
+    bool IsFinish();
+    bool IsShowing();
+}

@@ -1,0 +1,4 @@
+public interface INodeCompletionCheck
+{
+    bool Check();
+}

@@ -1,0 +1,4 @@
+public interface INodeControllerComponent
+{
+    string GetTypeName();
+}

@@ -1,0 +1,7 @@
+using System;
+using UniRx;
+
+public interface ITalkManager
+{
+    void ShowTalk(TalkInfoBase talk, IObservable<Unit> callback);
+}

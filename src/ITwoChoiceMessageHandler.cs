@@ -1,0 +1,4 @@
+public interface ITwoChoiceMessageHandler : IMessageHandler
+{
+    void ShowMessage(MessageManager.TwoChoiceMessage message);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MonoBehaviourWithID : MonoBehaviour
+{
+    public IDRecorder ID;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PanelController : MonoBehaviour
+{
+    public bool slideEnable = true;
+}

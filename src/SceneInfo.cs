@@ -1,0 +1,4 @@
+public class SceneInfo : SceneInfoBase
+{
+    public int Level;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ScriptableObjectWithID : ScriptableObject
+{
+    public IDRecorder ID;
+}
