@@ -18,7 +18,8 @@ public static class Program
             Application.persistentDataPath = args[0];
         }
         Application.logMessageReceived += (text, stack, type) =>
-            Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text.Split('\n')[0] + (stack == "" ? "" : " " + stack.Split('\n')[0].Trim()));
+            Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text.Split('\n')[0]
+                + (stack == "" ? "" : " " + stack.Split('\n')[0].Trim()));
         // Frames go on while the player types, so input is read on another thread.
         new Thread(() =>
         {
@@ -31,6 +32,8 @@ public static class Program
         }) { IsBackground = true }.Start();
         Scenes.Register();
         FrameLoop.LoadScene(0);
+        // the loading scene's turn: commands start once it has given way to the menu
+        FrameLoop.Run(1);
         while (!FrameLoop.QuitRequested)
         {
             if (!FrameLoop.RunUntil(() => !Lines.IsEmpty, 1) || !Lines.TryDequeue(out var line))
@@ -58,38 +61,19 @@ public static class Program
         }
     }
 
-    static void Run(string[] w)
+    public static void Run(params string[] w)
     {
         GameObject go = w.Length > 1 && w[0] != "wait" ? Get(w[1]) : null;
         switch (w[0])
         {
             case "click":
-                FrameLoop.PointerDown(go);
-                FrameLoop.PointerUp(go);
-                FrameLoop.Click(go);
+                Click(go);
                 break;
             case "drag":
-                FrameLoop.PressMouse();
-                FrameLoop.PointerDown(go);
-                Vector3 from = Input.mousePosition, to = new Vector3(Number(w[2]), Number(w[3]), 0);
-                for (int i = 1; i <= 10; i++)
-                {
-                    FrameLoop.RunFrame();
-                    Input.mousePosition = from + (to - from) * (i / 10f);
-                }
-                FrameLoop.ReleaseMouse();
-                FrameLoop.PointerUp(go);
+                Drag(go, Number(w[2]), Number(w[3]));
                 break;
             case "drop":
-                var target = Get(w[2]);
-                FrameLoop.PressMouse();
-                FrameLoop.PointerDown(go);
-                FrameLoop.RunFrame();
-                // the slot's dragged copy (its child 0) now overlaps the target
-                target.SendMessage("OnTriggerEnter2D", go.transform.GetChild(0).GetComponent<Collider2D>());
-                FrameLoop.RunFrame();
-                FrameLoop.ReleaseMouse();
-                FrameLoop.PointerUp(go);
+                Drop(go, Get(w[2]));
                 break;
             case "wait":
                 FrameLoop.Run(Number(w[1]));
@@ -101,9 +85,43 @@ public static class Program
                 }
                 break;
             default:
-                Console.WriteLine("commands: click PATH | drag PATH X Y | drop SLOT TARGET | wait SECONDS | show [PATH] | quit");
+                Console.WriteLine("commands: click PATH, drag PATH X Y, drop SLOT TARGET, wait SECONDS, show [PATH], quit");
                 break;
         }
+    }
+
+    public static void Click(GameObject go)
+    {
+        FrameLoop.PointerDown(go);
+        FrameLoop.PointerUp(go);
+        FrameLoop.Click(go);
+    }
+
+    public static void Drag(GameObject go, float x, float y)
+    {
+        FrameLoop.PressMouse();
+        FrameLoop.PointerDown(go);
+        Vector3 from = Input.mousePosition, to = new Vector3(x, y, 0);
+        // the pointer moves before each frame, so the last Update sees it at the end point
+        for (int i = 1; i <= 10; i++)
+        {
+            Input.mousePosition = from + (to - from) * (i / 10f);
+            FrameLoop.RunFrame();
+        }
+        FrameLoop.ReleaseMouse();
+        FrameLoop.PointerUp(go);
+    }
+
+    public static void Drop(GameObject slot, GameObject target)
+    {
+        FrameLoop.PressMouse();
+        FrameLoop.PointerDown(slot);
+        FrameLoop.RunFrame();
+        // the slot's dragged copy (its child 0) now overlaps the target
+        target.SendMessage("OnTriggerEnter2D", slot.transform.GetChild(0).GetComponent<Collider2D>());
+        FrameLoop.RunFrame();
+        FrameLoop.ReleaseMouse();
+        FrameLoop.PointerUp(slot);
     }
 
     static GameObject Get(string path)
@@ -126,7 +144,8 @@ public static class Program
         var text = t.GetComponent<Text>();
         var image = t.GetComponent<Image>();
         var sprite = image != null ? image.sprite : null;
-        Console.WriteLine(path + (text != null ? "  \"" + text.text.Replace("\n", "\\n") + "\"" : "") + (sprite != null ? "  [" + sprite.name + "]" : ""));
+        Console.WriteLine(path + (text != null ? "  \"" + text.text.Replace("\n", "\\n") + "\"" : "")
+            + (sprite != null ? "  [" + sprite.name + "]" : ""));
         for (int i = 0; i < t.childCount; i++)
         {
             Show(t.GetChild(i), path + "/" + t.GetChild(i).name);

@@ -16,7 +16,8 @@ public static class Scenes
     public static Sprite[] Ends;
     static Transform prefabs;
 
-    // Level n holds items 3(n-1) and 3(n-1)+1, which combine into 3(n-1)+2; its endings are 2(n-1) (win) and 2(n-1)+1 (trap).
+    // Level n holds items 3(n-1) and 3(n-1)+1, which combine into 3(n-1)+2; its endings are 2(n-1), the door,
+    // and 2(n-1)+1, the trap. src/Data lists them in this order.
     public static void Register()
     {
         string[] items = { "Key bow ", "Key blade ", "Key " };
@@ -81,9 +82,8 @@ public static class Scenes
         Go("SceneCamera", world.transform).AddComponent<Camera>();
         var ui = Go("UICanvas");
         ui.AddComponent<Canvas>();
-        ui.AddComponent<GraphicRaycaster>();
         var panel = Go("Panel", ui.transform).transform;
-        var black = Img("Black", ui.transform);
+        var black = Img("BlackScreen", ui.transform);
         black.color = new Color(0, 0, 0, 0);
         black.raycastTarget = false;
         var gsm = black.gameObject.AddComponent<GameSceneManager>();
@@ -264,7 +264,9 @@ public static class Scenes
         var door = Img("Door", pages[2]).gameObject;
         door.AddComponent<Collider2D>();
         var use = door.AddComponent<CQUseItem>();
-        use.itemIndex = use.itemIndex2 = use.itemIndex3 = use.itemIndex4 = use.itemIndex5 = use.itemIndex6 = use.itemIndex7 = key;
+        // the other six take an item too; left at 0 they would take item 0
+        use.itemIndex = use.itemIndex2 = use.itemIndex3 = use.itemIndex4 = key;
+        use.itemIndex5 = use.itemIndex6 = use.itemIndex7 = key;
         use.daishiyongcishu = 1;
         use.checkPage = true;
         use.usePageIndex = 2;
@@ -381,10 +383,11 @@ public static class Scenes
         var card = Go("Card", shown.transform).transform;
         Img("Image", card);
         Txt("Text", card);
-        foreach (var (field, value) in new (string, object)[] { ("ts", Text(data)), ("item", entry), ("root", root), ("showRoot", shown.transform), ("cni", dot) })
-        {
-            Set(panel, field, value);
-        }
+        Set(panel, "ts", Text(data));
+        Set(panel, "item", entry);
+        Set(panel, "root", root);
+        Set(panel, "showRoot", shown.transform);
+        Set(panel, "cni", dot);
         return panel;
     }
 
@@ -451,7 +454,8 @@ public static class Scenes
     // A field the inspector sets, public or [SerializeField] private.
     static void Set(object target, string field, object value)
     {
-        target.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+        var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+        target.GetType().GetField(field, flags).SetValue(target, value);
     }
 
     static Sprite Sp(string name)

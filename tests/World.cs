@@ -11,10 +11,10 @@ using Zenject;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The shared fixture: a reset world started as the program starts it, its log, and input as the host sends it.
+// The shared fixture: a fresh world started as the program starts, its log, input as the host sends it.
 public static class World
 {
-    // Every log line since the last reset, as "Type: text" (Log, Warning, Error, Exception).
+    // The log since the last start, as "Type: text".
     public static readonly List<string> Log = new List<string>();
     static WebServices.WebServicesStandIn web;
     static string saves;
@@ -24,30 +24,16 @@ public static class World
         Application.logMessageReceived += (text, stack, type) => Log.Add(type + ": " + text);
     }
 
-    // A fresh world with a new save folder and the host's scenes registered, nothing loaded. Without web the
-    // web services are unreachable.
-    public static void Reset(bool web = true)
+    // A fresh world with a new save folder; with boot, started as the program starts (menu up, the start's
+    // queued work done). Without web the web services are unreachable.
+    public static void Start(bool web = true, bool boot = true)
     {
         saves = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-        Clear(web);
+        Restart(web, boot);
     }
 
-    // Reset, then start as the program does: scene 0 loads the main scene, the menu is up and the start's
-    // queued work (save data, the time fetch) has run.
-    public static void Start(bool web = true)
-    {
-        Reset(web);
-        Boot(web);
-    }
-
-    // A second run of the program on the same save folder.
-    public static void Restart()
-    {
-        Clear(true);
-        Boot(true);
-    }
-
-    static void Clear(bool web)
+    // The same on the same save folder: a second run of the program.
+    public static void Restart(bool web = true, bool boot = true)
     {
         FrameLoop.Reset();
         Log.Clear();
@@ -57,18 +43,17 @@ public static class World
             World.web = new WebServices.WebServicesStandIn(0);
             World.web.Start();
         }
-        // port 9 (discard) has no listener here, so requests fail at once
+        // nothing listens on port 9: requests fail at once
         WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + (web ? World.web.Port : 9));
         Scenes.Register();
-    }
-
-    static void Boot(bool web)
-    {
-        FrameLoop.LoadScene(0);
-        Until(() => Find("UICanvas/Panel/Menu", false)?.activeInHierarchy == true, 5);
-        if (web)
+        if (boot)
         {
-            Idle();
+            FrameLoop.LoadScene(0);
+            Until(() => Scenes.Find("UICanvas/Panel/Menu")?.activeInHierarchy == true, 5);
+            if (web)
+            {
+                Idle();
+            }
         }
     }
 
@@ -76,11 +61,11 @@ public static class World
 
     public static T Get<T>() => Container.Resolve<T>();
 
-    // An object by path from an active root, through inactive ones (as the host's commands find it).
-    public static GameObject Find(string path, bool must = true)
+    // As the host's commands find it: from an active root, through inactive objects.
+    public static GameObject Find(string path)
     {
         var go = Scenes.Find(path);
-        Assert.True(go != null || !must, "no object at " + path);
+        Assert.True(go != null, "no object at " + path);
         return go;
     }
 
@@ -88,7 +73,7 @@ public static class World
 
     public static void Until(Func<bool> done, float timeoutSeconds = 2) => Assert.True(FrameLoop.RunUntil(done, timeoutSeconds), "timed out");
 
-    // Runs frames until everything queued on the CommandHandler before now has run.
+    // Runs frames until what the CommandHandler holds now has run.
     public static void Idle()
     {
         bool reached = false;
@@ -96,7 +81,7 @@ public static class World
         Until(() => reached, 5);
     }
 
-    // Loads a level as the level panel's start does; returns the level's root under SceneRoot, once its bag has started.
+    // Loads a level as the level panel's start does; returns its root once its bag has started.
     public static Transform Play(int level = 1)
     {
         Get<LevelManager>().LoadLevel(level);
@@ -126,9 +111,7 @@ public static class World
     // The host's commands: click, drag, drop; then frames run for a short while.
     public static void Click(GameObject go, float wait = 0.1f)
     {
-        FrameLoop.PointerDown(go);
-        FrameLoop.PointerUp(go);
-        FrameLoop.Click(go);
+        Program.Click(go);
         Wait(wait);
     }
 
@@ -136,31 +119,15 @@ public static class World
 
     public static void Drag(GameObject go, float x, float y)
     {
-        FrameLoop.PressMouse();
-        FrameLoop.PointerDown(go);
-        Vector3 from = Input.mousePosition, to = new Vector3(x, y, 0);
-        for (int i = 1; i <= 10; i++)
-        {
-            FrameLoop.RunFrame();
-            Input.mousePosition = from + (to - from) * (i / 10f);
-        }
-        FrameLoop.ReleaseMouse();
-        FrameLoop.PointerUp(go);
+        Program.Drag(go, x, y);
         Wait(0.1f);
     }
 
     public static void Drop(GameObject slot, GameObject target)
     {
-        FrameLoop.PressMouse();
-        FrameLoop.PointerDown(slot);
-        FrameLoop.RunFrame();
-        target.SendMessage("OnTriggerEnter2D", slot.transform.GetChild(0).GetComponent<Collider2D>());
-        FrameLoop.RunFrame();
-        FrameLoop.ReleaseMouse();
-        FrameLoop.PointerUp(slot);
+        Program.Drop(slot, target);
         Wait(0.1f);
     }
 
-    // Fails on any exception logged since the last reset.
     public static void NoExceptions() => Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
 }
