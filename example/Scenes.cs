@@ -280,7 +280,7 @@ public static class Scenes
         con.hecheng1 = new[] { bow, blade, key };
         con.hecheng2 = con.hecheng3 = new int[0];
         con.bagRoot = Go("Items", bag.transform).transform;
-        con.BagRoot = con.bagRoot.gameObject;
+        con.BagRoot = bag;
         for (int i = 1; i <= 5; i++)
         {
             var slot = Img("i" + i, con.bagRoot);

@@ -131,6 +131,10 @@ public class CQLevelUnLock : MonoBehaviour
             else if(index <= nowIndex)
             {
                 transform.GetChild(i).Find("BG").GetComponent<Image>().material = UIDefaultMate;
+                // Two passes in a row take a level from locked to reached without the page showing it
+                // as next, so it is opened here too.
+                transform.GetChild(i).Find("BG").GetComponent<Image>().color = new Color(1,1,1,1);
+                transform.GetChild(i).GetComponent<Button>().enabled = true;
                 string unlock = ES3.Load<string>("unlocked" + index, "-1");
                 string[] nowlvlcom = unlock.Split(',');
                 int finishOrNot = nowlvlcom.Length - 1;
