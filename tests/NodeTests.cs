@@ -395,4 +395,131 @@ public class NodeTests : System.IDisposable
         World.Until(() => Lit(piece.ActionAfterFinish));
         Assert.Equal(Vector3.zero, piece.transform.localPosition);
     }
+
+    Animator Ani(string name, bool enabled = true, float speed = 1)
+    {
+        var ani = Go(name, true).AddComponent<Animator>();
+        ani.enabled = enabled;
+        ani.speed = speed;
+        return ani;
+    }
+
+    [Fact]
+    public void ExcludeConditionPassesOnlyWhileNoListedNodeIsComplete()
+    {
+        var flag = Go("Flag", true);
+        var door = Node("Door");
+        Needs(door, flag);
+        var lower = Node("Lower");
+        lower.GetComponent<ActivationAction>().DeactivateGos.Add(flag);
+        var open = Node("Open");
+        Add<ExcludeConditionCheck>(open).Controllers = new List<NodeController> { door };
+        Wake();
+        Click(open);
+        Assert.False(Lit(open));
+        Click(lower);
+        Click(open);
+        Assert.True(Lit(open));
+    }
+
+    [Fact]
+    public void ObjectActionsSetPositionColourClickabilityAndAnimators()
+    {
+        var node = Node("Lever");
+        var box = Go("Box", true);
+        var move = Add<CQSetPos>(node);
+        move.target = box.transform;
+        move.pos = new Vector3(10, 20, 0);
+        var paint = Add<CQChageUiColor>(node);
+        paint.image = Go("Painted", true).AddComponent<Image>();
+        paint.image.raycastTarget = false;
+        paint.toColor = new Color(1, 0, 0);
+        paint.on = true;
+        var freeze = Add<CQChageUiColor>(node);
+        freeze.image = Go("Frozen", true).AddComponent<Image>();
+        freeze.toColor = paint.toColor;
+        var hide = Add<CQHideComponet>(node);
+        hide.hideAni = new[] { Ani("Hidden") };
+        hide.showAni = new[] { Ani("Shown", false) };
+        var stop = Add<CQPlayStopAni>(node);
+        stop.ani = Ani("Stopped");
+        var play = Add<CQPlayStopAni>(node);
+        play.ani = Ani("Played", speed: 0);
+        play.on = true;
+        var trigger = Add<CQplayTriAni>(node);
+        trigger.ani = Ani("Triggered");
+        trigger.triname = "open";
+        Wake();
+        Click(node);
+        Assert.Equal(move.pos, box.transform.localPosition);
+        Assert.Equal(paint.toColor, paint.image.color);
+        Assert.True(paint.image.raycastTarget);
+        // switched off: no longer clickable, colour kept
+        Assert.Equal(Color.white, freeze.image.color);
+        Assert.False(freeze.image.raycastTarget);
+        Assert.False(hide.hideAni[0].enabled);
+        Assert.True(hide.showAni[0].enabled);
+        Assert.Equal(0, stop.ani.speed);
+        Assert.True(stop.ani.enabled);
+        Assert.Equal(1, play.ani.speed);
+        Assert.True(trigger.ani.GetBool("open"));
+    }
+
+    [Fact]
+    public void TimerFiresLaterWithoutHoldingTheQueueAndGateWaitsForTheBlockToClear()
+    {
+        var timer = Node("Timer");
+        var countdown = Add<CqTimeAction>(timer);
+        countdown.time = 0.4f;
+        countdown.ActionAfterFinish = Node("Ring", false);
+        var hold = Node("Hold");
+        Add<CQDuSeDieOrWin>(hold).isOn = true;
+        Add<CqConOff>(hold);
+        var release = Node("Release");
+        Add<CQDuSeDieOrWin>(release);
+        Add<CqConOn>(release);
+        var gate = Node("Gate");
+        var through = Add<CQduseNode>(gate).ActionAfterFinish = Node("Through", false);
+        Wake();
+        Click(timer);
+        Assert.False(Lit(countdown.ActionAfterFinish));
+        // clicks during the countdown are taken
+        Click(hold);
+        Click(gate);
+        Assert.True(Lit(gate));
+        World.Until(() => Lit(countdown.ActionAfterFinish));
+        Assert.False(Lit(through));
+        Click(release);
+        World.Until(() => Lit(through));
+        // moving is back on: the left arrow slides to page 0
+        var game = page.parent;
+        World.Click(game.parent.Find("MoveCon/Left").gameObject);
+        World.Until(() => game.localPosition.x > 0);
+    }
+
+    [Fact]
+    public void TraceEndingAtThePointRunsTheNodeButNotAMissOrWhileTheTargetIsHidden()
+    {
+        var pen = Go("Pen").AddComponent<CQLineRender>();
+        // off the page's origin, so the point is read in the pen's own space
+        pen.transform.localPosition = new Vector3(30, 40, 0);
+        pen.targetisSelf = Go("Target");
+        pen.line = Go("Trail", true).AddComponent<TrailRenderer>();
+        pen.toPoint = new Vector2(100, 50);
+        pen.wucha = 5;
+        var traced = pen.ActionAfterFinish = Node("Traced", false);
+        Wake();
+        World.Wake(pen.gameObject);
+        World.Wait(0.05f);
+        var at = pen.transform.position + new Vector3(100, 50, 0);
+        // ignored while the target is hidden
+        World.Drag(pen.gameObject, at.x, at.y);
+        pen.targetisSelf.SetActive(true);
+        World.Drag(pen.gameObject, at.x + 10, at.y);
+        World.Wait(0.1f);
+        Assert.False(Lit(traced));
+        World.Drag(pen.gameObject, at.x, at.y);
+        World.Until(() => Lit(traced));
+        Assert.False(pen.line.gameObject.activeSelf);
+    }
 }
