@@ -108,7 +108,7 @@ public static class World
         return go;
     }
 
-    // The host's commands: click, drag, drop; then frames run for a short while.
+    // The host's commands: click, drag; then frames run for a short while.
     public static void Click(GameObject go, float wait = 0.1f)
     {
         Program.Click(go);
@@ -120,12 +120,6 @@ public static class World
     public static void Drag(GameObject go, float x, float y)
     {
         Program.Drag(go, x, y);
-        Wait(0.1f);
-    }
-
-    public static void Drop(GameObject slot, GameObject target)
-    {
-        Program.Drop(slot, target);
         Wait(0.1f);
     }
 

@@ -1,6 +1,5 @@
 // Stand-in for DOTween: tweens that move one value to an end value, advanced by the frame loop with Time.deltaTime.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,20 +14,6 @@ namespace DG.Tweening
 
     public class Tween
     {
-        static readonly List<Tween> live = new List<Tween>();
-
-        static Tween()
-        {
-            FrameLoop.Resetting += () =>
-            {
-                foreach (var tween in live.ToArray())
-                {
-                    tween.killed = true;
-                }
-                live.Clear();
-            };
-        }
-
         readonly UnityEngine.Object target;
         readonly float duration;
         readonly float delay;
@@ -47,7 +32,6 @@ namespace DG.Tweening
             this.duration = duration;
             this.delay = delay;
             this.begin = begin;
-            live.Add(this);
             FrameLoop.AddTicker(Tick);
         }
 
@@ -74,7 +58,6 @@ namespace DG.Tweening
             if (!killed)
             {
                 killed = true;
-                live.Remove(this);
                 onKill?.Invoke();
             }
         }
@@ -89,7 +72,6 @@ namespace DG.Tweening
             {
                 // Target destroyed: stop quietly, no callbacks on a dead object.
                 killed = true;
-                live.Remove(this);
                 return false;
             }
             time += Time.deltaTime;

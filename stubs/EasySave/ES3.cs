@@ -26,7 +26,6 @@ public static class ES3
             JObject all = ReadAll();
             JToken token = value == null ? JValue.CreateNull() : JToken.FromObject(value);
             all[key] = Encrypted(settings) ? Encrypt(token.ToString(Formatting.None), settings.Password) : token;
-            Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(FilePath, all.ToString());
         }
     }

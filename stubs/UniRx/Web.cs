@@ -1,6 +1,5 @@
 // Stand-in for UniRx, on System.Reactive: web requests (on a worker thread, replies posted to the loop) and Button clicks.
 using System;
-using System.IO;
 using System.Net;
 using System.Reactive.Disposables;
 using System.Threading.Tasks;
@@ -16,14 +15,7 @@ namespace UniRx
         // A GET through WebRequest, so WebRequest.DefaultWebProxy (and http_proxy) is honoured.
         public static IObservable<string> Get(string url)
         {
-            return WebExtensions.OnThread(() =>
-            {
-                using (var response = WebRequest.Create(url).GetResponse())
-                using (var reader = new StreamReader(response.GetResponseStream()))
-                {
-                    return reader.ReadToEnd();
-                }
-            }, null);
+            return WebExtensions.OnThread(() => WWW.Get(url), null);
         }
     }
 

@@ -117,28 +117,17 @@ namespace UnityEngine
             }
             foreach (var tick in tickers.ToArray())
             {
-                try
+                Guard(() =>
                 {
                     if (!tick())
                     {
                         tickers.Remove(tick);
                     }
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
+                });
             }
             foreach (var (d, state) in posted)
             {
-                try
-                {
-                    d(state);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
+                Guard(() => d(state));
             }
             while (destroys.Count > 0)
             {
@@ -367,14 +356,7 @@ namespace UnityEngine
             }
             if (m is not null)
             {
-                try
-                {
-                    m.Invoke(b, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : new[] { arg }, null);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
+                Guard(() => m.Invoke(b, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : new[] { arg }, null));
             }
         }
 
@@ -546,14 +528,11 @@ namespace UnityEngine
                 }
                 FrameLoop.LoadScene(scene);
                 progress = 1;
-                isDone = true;
                 return false;
             });
         }
 
         public float progress { get; private set; }
-
-        public bool isDone { get; private set; }
 
         public bool allowSceneActivation { get; set; } = true;
     }

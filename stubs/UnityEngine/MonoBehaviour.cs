@@ -47,7 +47,7 @@ namespace UnityEngine
         }
     }
 
-    // Yield null or a number: next frame; WaitForSeconds; an IEnumerator runs nested; a Coroutine is waited for.
+    // Yield null or a number: next frame; WaitForSeconds; an IEnumerator runs nested.
     public sealed class Coroutine : IDisposable
     {
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -55,7 +55,6 @@ namespace UnityEngine
         internal bool done;
         internal int frame = -1;
         float wakeAt;
-        Coroutine waitFor, waiter;
 
         internal Coroutine(IEnumerator routine)
         {
@@ -73,14 +72,6 @@ namespace UnityEngine
             }
             while (!done)
             {
-                if (waitFor is not null)
-                {
-                    if (!waitFor.done)
-                    {
-                        return;
-                    }
-                    waitFor = null;
-                }
                 var top = stack.Peek();
                 bool more;
                 try
@@ -104,21 +95,12 @@ namespace UnityEngine
                     case IEnumerator nested:
                         stack.Push(nested);
                         break;
-                    case Coroutine other:
-                        waitFor = other;
-                        other.waiter = this;
-                        break;
                     case WaitForSeconds w:
                         wakeAt = Time.time + w.seconds;
                         return;
                     default:
                         return;
                 }
-            }
-            // the one waiting for this goes on in the same frame
-            if (waiter is not null && waiter.waitFor == this)
-            {
-                waiter.Step();
             }
         }
     }

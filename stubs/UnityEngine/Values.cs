@@ -154,12 +154,14 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            answer = Task.Run(() =>
-            {
-                using var response = WebRequest.Create(url).GetResponse();
-                using var reader = new StreamReader(response.GetResponseStream());
-                return reader.ReadToEnd();
-            });
+            answer = Task.Run(() => Get(url));
+        }
+
+        internal static string Get(string url)
+        {
+            using var response = WebRequest.Create(url).GetResponse();
+            using var reader = new StreamReader(response.GetResponseStream());
+            return reader.ReadToEnd();
         }
 
         public string text

@@ -28,11 +28,6 @@ namespace WebServices
             Task.Run(Accept);
         }
 
-        public void Stop()
-        {
-            listener.Stop();
-        }
-
         async Task Accept()
         {
             while (true)
