@@ -470,7 +470,7 @@ public static class Scenes
 }
 
 // A click listener kept in the object's fields, as the inspector keeps a Button's: cloned with a prefab,
-// it calls the clone's own objects, where a listener added in code would still call the prefab's.
+// it calls the clone's own objects with its argument, where a lambda added in code would still call the prefab's.
 public class Listener : MonoBehaviour, IPointerClickHandler
 {
     public Object Target;
