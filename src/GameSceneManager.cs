@@ -110,6 +110,7 @@ public class GameSceneManager : MonoBehaviour
     public async Task ShowFeature(GameObject Feature)
     {
         _container.InstantiatePrefab(Feature, FeatureRoot.transform);
+        ReSetActivation();
     }
 
     public async Task CloseCurrentFeature()
@@ -124,6 +125,7 @@ public class GameSceneManager : MonoBehaviour
         ClearRoots();
         GameObject Scene = _container.InstantiatePrefab(scene.SceneGo, SceneRoot.transform);
         _container.Inject(Scene);
+        ReSetActivation();
     }
 
     public void ShowMenu() {

@@ -13,7 +13,7 @@ public class HHH : NodeCompleteAction
 
     public override void OnComplete()
     {
-
+        FinishActing = true;
     
     }
 

@@ -261,6 +261,11 @@ public class NodeTests : System.IDisposable
     [Fact]
     public void FlowActionsChooseTheNextNode()
     {
+        // a node with no completion behaviour ends at once: its child runs, and so do later clicks
+        var blank = Node("Blank");
+        Add<HHH>(blank);
+        var after = Node("After", false);
+        blank.CompleteChildNodes.Add(after);
         var yes = Node("Yes", false);
         var no = Node("No", false);
         var branch = Node("If");
@@ -281,6 +286,8 @@ public class NodeTests : System.IDisposable
         step.Steps = new List<StepAction.Step> { new StepAction.Step { Action = first, FinishCheckPoints = new List<Checkpoint> { firstDone } } };
         step.AllCompleteAction = finished;
         Wake();
+        Click(blank);
+        World.Until(() => Lit(after));
         Click(branch);
         Assert.True(Lit(no));
         Assert.False(Lit(yes));
@@ -354,14 +361,10 @@ public class NodeTests : System.IDisposable
         World.Until(() => Lit(show.Callback));
     }
 
-    class Item : ItemInfoBase
-    {
-    }
-
     [Fact]
     public void PickedUpItemIsInHandUntilDeleted()
     {
-        var coin = ScriptableObject.CreateInstance<Item>();
+        var coin = ScriptableObject.CreateInstance<ItemInfo>();
         coin.ItemImage = new Sprite();
         var pick = Node("Pick");
         var get = Add<GetItemAction>(pick);

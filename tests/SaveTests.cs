@@ -26,7 +26,8 @@ public class SaveTests
         r.ID.IsUnique = unique;
         r.DefaultActivation = active;
         r.PairGos = r.AdverseGos = new GameObject[0];
-        World.Wake(r.gameObject);
+        // the prefab holds the other state, so only the restore shows the right one
+        r.gameObject.SetActive(!active);
         return r;
     }
 
@@ -38,11 +39,11 @@ public class SaveTests
         return go;
     }
 
-    // Level 1: a door kept in slot 0, a lamp in system data, a gate shown by a checkpoint, and a lever that
-    // checks it, lights the lamp and closes the door by key; then the scene's restore.
+    // Level 1's prefab: a door kept in slot 0, a lamp in system data, a gate shown by a checkpoint, and a lever
+    // that checks it, lights the lamp and closes the door by key; then the level loads.
     static (GameObject door, GameObject lamp, GameObject gate, GameObject lever) Build()
     {
-        var page = World.Play().Find("Game/Page1");
+        var page = Resources.Load<SceneInfo>("Data/Levels/Level1").SceneGo.transform.Find("Game/Page1");
         var door = Recorder<ActivationRecorder>(page, "Door", false, true);
         var lamp = Recorder<ActivationRecorder>(page, "Lamp", true, false);
         var gate = Recorder<ActivationRecorderWithCheckpoint>(page, "Gate", false, false);
@@ -53,9 +54,9 @@ public class SaveTests
         var key = go.AddComponent<ActivationWithKeyAction>();
         key.ActiveIds = new List<IDRecorder>();
         key.DeactiveIds = new List<IDRecorder> { door.ID };
-        World.Wake(go);
-        World.Get<GameSceneManager>().ReSetActivation();
-        return (door.gameObject, lamp.gameObject, gate.gameObject, go);
+        go.SetActive(true);
+        page = World.Play().Find("Game/Page1");
+        return (page.Find("Door").gameObject, page.Find("Lamp").gameObject, page.Find("Gate").gameObject, page.Find("Lever").gameObject);
     }
 
     [Fact]
@@ -64,6 +65,8 @@ public class SaveTests
         World.Start();
         var (door, lamp, gate, lever) = Build();
         Assert.True(door.activeSelf);
+        Assert.False(lamp.activeSelf);
+        Assert.False(gate.activeSelf);
         World.Click(lever, 0.15f);
         Assert.False(door.activeSelf);
         Assert.True(lamp.activeSelf);

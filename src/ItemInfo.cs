@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "ItemInfo")]
+public class ItemInfo : ItemInfoBase
+{
+}
