@@ -45,10 +45,6 @@ public static class Program
             {
                 continue;
             }
-            if (words[0] == "quit")
-            {
-                break;
-            }
             try
             {
                 Run(words);
@@ -78,6 +74,10 @@ public static class Program
             case "wait":
                 FrameLoop.Run(Number(w[1]));
                 break;
+            // as a player closing the window: the next frame ends the scene
+            case "quit":
+                Application.Quit();
+                break;
             case "show":
                 foreach (var root in go != null ? new[] { go } : SceneManager.GetActiveScene().GetRootGameObjects())
                 {
@@ -92,8 +92,11 @@ public static class Program
 
     public static void Click(GameObject go)
     {
+        FrameLoop.PressMouse();
         FrameLoop.PointerDown(go);
+        FrameLoop.RunFrame();
         FrameLoop.PointerUp(go);
+        FrameLoop.ReleaseMouse();
         FrameLoop.Click(go);
     }
 

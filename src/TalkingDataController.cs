@@ -4,7 +4,7 @@ using System.Linq;
 using Zenject;
 using System;
 
-public class TalkingDataController : IInitializable
+public class TalkingDataController : IInitializable, IDisposable
 {
     TDGAAccount account;
     private Settings _st;

@@ -153,6 +153,8 @@ public class JobTests : IDisposable
         Host.Click(Ui + "Menu/ExitBtn");
         Assert.Contains("Log: ASCSDK SDKExit", World.Log);
         Assert.True(FrameLoop.QuitRequested);
+        // the scene ends with the quit, and with it the analytics session
+        Assert.Single(World.Log, l => l == "Log: TalkingDataGA.OnEnd");
     }
 
     [Fact]
@@ -495,6 +497,8 @@ public class JobTests : IDisposable
         Host.Run("drag UICanvas/Panel/Menu 300 400");
         Assert.Equal(1, clicks.transform.childCount);
         Assert.Equal(new Vector3(300, 400, 0), clicks.transform.GetChild(0).position);
+        Host.Click("UICanvas/Panel/Menu");
+        Assert.Equal(2, clicks.transform.childCount);
 
         var shape = World.Make("Shape", ui);
         shape.AddComponent<Image>();

@@ -160,6 +160,7 @@ public class RuleTests : IDisposable
         World.Until(() => Host.Shown(dialog), 5);
         Host.Click(dialog + "A");
         Assert.True(FrameLoop.QuitRequested);
+        Assert.Single(World.Log, l => l == "Log: TalkingDataGA.OnEnd");
         // each failed request is an unhandled error, logged as the engine logs one
         World.Log.RemoveAll(l => l.StartsWith("Exception: WebException"));
     }

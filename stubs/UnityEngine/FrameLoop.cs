@@ -129,6 +129,11 @@ namespace UnityEngine
             {
                 Guard(() => d(state));
             }
+            // A quit ends the scene at the end of its frame: every object is destroyed.
+            if (QuitRequested)
+            {
+                roots.ToList().ForEach(DestroyNow);
+            }
             while (destroys.Count > 0)
             {
                 var list = destroys.ToArray();
@@ -146,7 +151,7 @@ namespace UnityEngine
         public static bool RunUntil(Func<bool> done, float timeoutSeconds)
         {
             var watch = Stopwatch.StartNew();
-            while (!done() && !QuitRequested && watch.Elapsed.TotalSeconds < timeoutSeconds)
+            while (!done() && (!QuitRequested || roots.Count > 0) && watch.Elapsed.TotalSeconds < timeoutSeconds)
             {
                 var start = watch.Elapsed;
                 RunFrame();

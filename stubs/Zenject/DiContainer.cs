@@ -172,5 +172,14 @@ namespace Zenject
                 }
             }
         }
+
+        // Dispose on every IDisposable singleton the container made; instances bound to it are the binder's.
+        internal void Dispose()
+        {
+            foreach (var obj in _singles.Values.OfType<IDisposable>())
+            {
+                obj.Dispose();
+            }
+        }
     }
 }

@@ -39,5 +39,11 @@ namespace Zenject
         {
             Container.Initialize();
         }
+
+        // The scene ends: what its container made is disposed.
+        void OnDestroy()
+        {
+            Container?.Dispose();
+        }
     }
 }
