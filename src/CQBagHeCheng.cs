@@ -57,15 +57,14 @@ public class CQBagHeCheng : MonoBehaviour {
 						//删除之前合成栏道具并合成道具
 						else
 						{
-							// Each recipe is {a, b, result}; a 2 and 4 pair crafts item 7 in
-							// either order, since the held item is removed from the pair before
-							// looking for the dragged one.
+							// Each recipe is {a, b, result}; only the pair is listed, so a 2 and 4
+							// pair crafts item 7 in either order, since the held item is removed
+							// from the pair before looking for the dragged one.
 							List<int> cz = new List<int>();
 							if(BagCon.instance.hecheng1.Length==3)
 							{
 								cz.Add(BagCon.instance.hecheng1[0]);
 								cz.Add(BagCon.instance.hecheng1[1]);
-								cz.Add(BagCon.instance.hecheng1[2]);
 							}
 							
 
@@ -74,7 +73,6 @@ public class CQBagHeCheng : MonoBehaviour {
 							{
 								cz2.Add(BagCon.instance.hecheng2[0]);
 								cz2.Add(BagCon.instance.hecheng2[1]);
-								cz2.Add(BagCon.instance.hecheng2[2]);
 							}
 							
 							List<int> cz3 = new List<int>();
@@ -82,7 +80,6 @@ public class CQBagHeCheng : MonoBehaviour {
 							{
 								cz3.Add(BagCon.instance.hecheng3[0]);
 								cz3.Add(BagCon.instance.hecheng3[1]);
-								cz3.Add(BagCon.instance.hecheng3[2]);
 							}
 
 							// Stops a later recipe matching after one has crafted.

@@ -29,8 +29,8 @@ public class CQCheckNewItem : MonoBehaviour
 
         for (int i = 1; i <= count; i++)
         {
-            // ES3.Load without a default throws if the key was never saved.
-            if (ES3.Load<int>(saveKey1 + i) == 1 && ES3.Load<int>(saveKey2 + i) == 0)
+            // A key never saved reads as 0.
+            if (ES3.Load<int>(saveKey1 + i, 0) == 1 && ES3.Load<int>(saveKey2 + i, 0) == 0)
             {
                 lockGo.SetActive(true);
                 return;

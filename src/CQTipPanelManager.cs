@@ -57,8 +57,8 @@ public class CQTipPanelManager : MonoBehaviour
             {
                 nowleveltips.Add("提示\n" + nowtips[j + 1]);
                 root.GetChild(j).GetChild(0).GetComponent<Text>().text = "提示\n" + nowtips[j + 1];
-                // A missing key loads as ES3's int default, which reads as locked here.
-                if (ES3.Load<int>(savekey + nowIndex + "_" + j) == 1)
+                // A missing key loads as 0, which reads as locked here.
+                if (ES3.Load<int>(savekey + nowIndex + "_" + j, 0) == 1)
                 {
                     root.GetChild(j).GetChild(1).gameObject.SetActive(false);
                 }
@@ -68,7 +68,7 @@ public class CQTipPanelManager : MonoBehaviour
                     {
                         // The unlock cover is greyed and made unclickable until the hint before it
                         // is revealed.
-                        if (ES3.Load<int>(savekey + nowIndex + "_" + (j - 1).ToString()) == 0)
+                        if (ES3.Load<int>(savekey + nowIndex + "_" + (j - 1).ToString(), 0) == 0)
                         {
                             root.GetChild(j).GetChild(1).GetComponent<Image>().color = new Color(0.7f, 0.7f, 0.7f, 1);
                             root.GetChild(j).GetChild(1).GetComponent<Image>().raycastTarget = false;
@@ -115,7 +115,7 @@ public class CQTipPanelManager : MonoBehaviour
     {
         for (int i = 0; i < nowtipsCount; i++)
         {
-            if (ES3.Load<int>(savekey + nowIndex + "_" + i) == 0)
+            if (ES3.Load<int>(savekey + nowIndex + "_" + i, 0) == 0)
             {
                 if (!LookAD())
                 {

@@ -34,11 +34,11 @@ public class CQWinOrDiePanel : MonoBehaviour
                     // key.
                     for (int i = 0; i < cqpm.nowtipsCount; i++)
                     {
-                        if (ES3.Load<int>("tips" + tipsManager.nowLevel) == 0)
+                        if (ES3.Load<int>("tips" + tipsManager.nowLevel, 0) == 0)
                         {
                             ES3.Save<int>("tips" + tipsManager.nowLevel, 1);
                         }
-                        if (ES3.Load<int>(cqpm.savekey + cqpm.nowIndex + "_" + i) == 0)
+                        if (ES3.Load<int>(cqpm.savekey + cqpm.nowIndex + "_" + i, 0) == 0)
                         {
                             ES3.Save<int>(cqpm.savekey + cqpm.nowIndex + "_" + i, 1);
 

@@ -24,7 +24,7 @@ public class CQtuozhuangToPoint: MonoBehaviour,IPointerDownHandler,IPointerUpHan
         startlocapos = transform.localPosition;
         if (cam == null)
         {
-            cam = GameObject.Find("SceneCanvas/SceneCamera").GetComponent<Camera>();
+            cam = GameObject.Find("SceneCanvas/SceneCamera")?.GetComponent<Camera>();
             if (cam == null)
             {
                 cam = Camera.main;

@@ -29,6 +29,9 @@ public class CommandHandler
 
     private BoolReactiveProperty suspend;
 
+    // The head last subscribed, so leaving suspend does not start it a second time.
+    private IObservable<Unit> running;
+
     public CommandHandler()
     {
         suspend = new BoolReactiveProperty(false);
@@ -38,14 +41,14 @@ public class CommandHandler
         // must start here; later adds just wait.
         ActionQueue.ObserveAdd()
             .Where((_) => !suspend.Value && ActionQueue.Count == 1)
-            .Subscribe((_) => { ActionQueue[0].Subscribe().AddTo(cd); });
+            .Subscribe((_) => { running = ActionQueue[0]; running.Subscribe().AddTo(cd); });
         // When the head finishes and removes itself, the new head starts unless paused.
         ActionQueue.ObserveRemove()
             .Where((_) => !suspend.Value && ActionQueue.Count > 0)
-            .Subscribe((_) => { ActionQueue[0].Subscribe().AddTo(cd); });
-        // Leaving suspend restarts whatever is at the head, so actions queued while paused are not
-        // lost.
-        suspend.Where((a) => !a && ActionQueue.Count > 0).Subscribe((_) => { ActionQueue[0].Subscribe().AddTo(cd); });
+            .Subscribe((_) => { running = ActionQueue[0]; running.Subscribe().AddTo(cd); });
+        // Leaving suspend starts the head unless it is already running, so actions queued while
+        // paused are not lost.
+        suspend.Where((a) => !a && ActionQueue.Count > 0 && ActionQueue[0] != running).Subscribe((_) => { running = ActionQueue[0]; running.Subscribe().AddTo(cd); });
     }
 
     public void ExecuteCommand(IObservable<Unit> observable, ExecuteType executeType)

@@ -22,7 +22,7 @@ public class EndPanelManager : MonoBehaviour
     {
         // The first line of the text asset is a header and is skipped. Each remaining line is tab
         // separated: column 1 is the description, column 2 is the hint.
-        string[] lines = ts.text.Split('\n');
+        string[] lines = ts.text.TrimEnd('\n').Split('\n');
         if (lines.Length > 1)
         {
             for (int i = 1; i < lines.Length; i++)
@@ -55,14 +55,14 @@ public class EndPanelManager : MonoBehaviour
         // i-1 maps to child i.
         for (int i = 1; i <= miaoshuList.Count; i++)
         {
-            if (ES3.Load<int>("endislock" + CQ.instance.GetEndIndexSpriteIndex(i - 1)) == 1)
+            if (ES3.Load<int>("endislock" + CQ.instance.GetEndIndexSpriteIndex(i - 1), 0) == 1)
             {
-                print(ES3.Load<int>("endislock" + CQ.instance.GetEndIndexSpriteIndex(i - 1)));
+                print(ES3.Load<int>("endislock" + CQ.instance.GetEndIndexSpriteIndex(i - 1), 0));
                 root.GetChild(i).GetChild(0).gameObject.SetActive(true);
                 root.GetChild(i).GetChild(1).gameObject.SetActive(true);
                 root.GetChild(i).GetChild(1).GetComponent<Image>().sprite = CQ.instance.ends[CQ.instance.GetEndIndexSpriteIndex(i - 1)];
                 // The new badge shows while newendislock is 0; opening the ending sets it to 1.
-                if (ES3.Load<int>("newendislock" + CQ.instance.GetEndIndexSpriteIndex(i - 1)) == 0)
+                if (ES3.Load<int>("newendislock" + CQ.instance.GetEndIndexSpriteIndex(i - 1), 0) == 0)
                 {
                     root.GetChild(i).GetChild(2).gameObject.SetActive(true);
                 }
@@ -73,7 +73,7 @@ public class EndPanelManager : MonoBehaviour
             }
             else
             {
-                print(ES3.Load<int>("endislock" + CQ.instance.GetEndIndexSpriteIndex(i - 1)));
+                print(ES3.Load<int>("endislock" + CQ.instance.GetEndIndexSpriteIndex(i - 1), 0));
                 root.GetChild(i).GetChild(0).gameObject.SetActive(false);
                 root.GetChild(i).GetChild(1).gameObject.SetActive(false);
                 root.GetChild(i).GetChild(2).gameObject.SetActive(false);
@@ -91,8 +91,8 @@ public class EndPanelManager : MonoBehaviour
         // Entry names are their list index, set in Init.
         int index = int.Parse(tr.name);
         print(index);
-        print(ES3.Load<int>("endislock" + CQ.instance.GetEndIndexSpriteIndex(index)));
-        if (ES3.Load<int>("endislock" + CQ.instance.GetEndIndexSpriteIndex(index)) == 1)
+        print(ES3.Load<int>("endislock" + CQ.instance.GetEndIndexSpriteIndex(index), 0));
+        if (ES3.Load<int>("endislock" + CQ.instance.GetEndIndexSpriteIndex(index), 0) == 1)
         {
             showRoot.GetChild(0).GetChild(0).GetComponent<Image>().sprite = CQ.instance.ends[CQ.instance.GetEndIndexSpriteIndex(index)];
             showRoot.GetChild(0).GetChild(1).GetComponent<Text>().text = miaoshuList[index].Split('\t')[1];

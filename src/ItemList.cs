@@ -297,6 +297,7 @@ public class ItemList : MonoBehaviour {
             if (ES3.Load(itemSource + GetItemIndex(id),0) == 1)
             {
                 itemDetail.Find("bg/mask/Item").GetComponent<Image>().sprite = GetCQSprite(id);
+                itemDetail.Find("bg/mask/Item").transform.localScale = Vector3.one;
                 itemDetail.Find("TextBG/Text").GetComponent<Text>().text = itemDes[1];
                 itemDetail.Find("Desc/Text").GetComponent<Text>().text = itemDes[0];
                 itemDetail.Find("ADBtn").gameObject.SetActive(false);
@@ -380,22 +381,20 @@ public class ItemList : MonoBehaviour {
     {
         if(ASCSDKInterface.Instance.GetVideoFlag() == true)
         {
-            // The callback only reports the event on success, then clears itself so later videos
-            // don't rerun it.
+            // The callback reports the event and gives state 2 only on success, then clears itself
+            // so later videos don't rerun it.
             ASCSDKInterface.Instance.OnVideoCallBack = delegate (CallBackStatus status)
             {
                 if (status == CallBackStatus.SUCCESS)
                 {
                     tdc.OnEvent("激励视频");
                     print("统计数据发送完成");
+                    ES3.Save(itemSource + GetItemIndex(nowItemId), 2);
+                    ShowItemDetail(nowItemId);
                 }
                 ASCSDKInterface.Instance.OnVideoCallBack = null;
             };
             ASCSDKInterface.Instance.ShowVideo();
-            // State 2 is written as soon as the video is requested, whatever status the callback
-            // later gets.
-            ES3.Save(itemSource + GetItemIndex(nowItemId), 2);
-            ShowItemDetail(nowItemId);
             ADPanel.gameObject.SetActive(false);
         }
         else

@@ -27,7 +27,7 @@ public class ItemPanelManager : MonoBehaviour
         instance = this;
          // The first text line is a header; column 1 of each tab separated line is the
          // description.
-         string[] lines = ts.text.Split('\n');
+         string[] lines = ts.text.TrimEnd('\n').Split('\n');
         if (lines.Length > 1)
         {
             for (int i = 1; i < lines.Length; i++)
@@ -61,9 +61,9 @@ public class ItemPanelManager : MonoBehaviour
         // Child 0 under root is skipped; entry i-1 is shown on child i.
         for(int i=1;i<=miaoshuList.Count;i++)
         {
-            if (ES3.Load<int>("itemislock" + CQ.instance.GetItemIndexSpriteIndex(i-1))==1)
+            if (ES3.Load<int>("itemislock" + CQ.instance.GetItemIndexSpriteIndex(i-1), 0)==1)
             {
-                print(ES3.Load<int>("itemislock" + CQ.instance.GetItemIndexSpriteIndex(i - 1)));
+                print(ES3.Load<int>("itemislock" + CQ.instance.GetItemIndexSpriteIndex(i - 1), 0));
                 root.GetChild(i).GetComponent<Image>().raycastTarget = true;
                 root.GetChild(i).GetChild(0).gameObject.SetActive(true);
                 root.GetChild(i).GetChild(1).gameObject.SetActive(true);
@@ -78,7 +78,7 @@ public class ItemPanelManager : MonoBehaviour
                 }
             }else
             {
-                print(ES3.Load<int>("itemislock" + CQ.instance.GetItemIndexSpriteIndex(i - 1)));
+                print(ES3.Load<int>("itemislock" + CQ.instance.GetItemIndexSpriteIndex(i - 1), 0));
                 root.GetChild(i).GetComponent<Image>().raycastTarget = false;
                 root.GetChild(i).GetChild(0).gameObject.SetActive(false);
                 root.GetChild(i).GetChild(1).gameObject.SetActive(false);

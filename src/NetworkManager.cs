@@ -25,7 +25,7 @@ public class NetworkManager
             req.ContentType = "application/x-www-form-urlencoded";
             req.CachePolicy = new RequestCachePolicy(RequestCacheLevel.NoCacheNoStore);
             // FromAsync wraps the Begin/End pair so the request does not block the calling thread.
-            var response = (HttpWebResponse)await Task.Factory.FromAsync(req.BeginGetResponse, req.EndGetResponse, null);
+            using var response = (HttpWebResponse)await Task.Factory.FromAsync(req.BeginGetResponse, req.EndGetResponse, null);
             if (response.StatusCode == HttpStatusCode.OK)
             {
                 var todaysDates = response.Headers["date"];

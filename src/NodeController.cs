@@ -232,7 +232,7 @@ public class NodeController : MonoBehaviour, IPointerClickHandler
         {
             if (GetComponent<CQGetItem>() != null) {
                 // Nodes that carry CQGetItem react only while the bag holds fewer than 4 items.
-                if (BagCon.instance.items.Count < 4)
+                if (BagCon.instance != null && BagCon.instance.items.Count < 4)
                 {
                     SoundController.instance.PlaySoundEffect(SoundController.instance.acs[0],false,0.64f);
                     if (checkPage)

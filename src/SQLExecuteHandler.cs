@@ -223,16 +223,22 @@ public class SQLExecuteHandler
         List<ColData> temp = ColDatas.ToList();
         _command.CommandText = "SELECT * FROM " + SQL_TABLE_NAME;
         _reader = _command.ExecuteReader();
-        while (_reader.Read())
+        try
         {
-            for (int i = 0; i < temp.Count; i++)
+            while (_reader.Read())
             {
-                temp[i].Value = _reader.GetString(i);
+                for (int i = 0; i < temp.Count; i++)
+                {
+                    temp[i].Value = _reader.GetString(i);
+                }
+
+                yield return temp;
             }
-
-            yield return temp;
         }
-
-        _reader.Close();
+        finally
+        {
+            // Also runs when the caller stops enumerating early.
+            _reader.Close();
+        }
     }
 }

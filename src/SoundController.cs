@@ -23,7 +23,7 @@ public class SoundController : MonoBehaviour
 
     private List<AudioSource> EffectSounds;
 
-    private float effectSoundVolume;
+    private float effectSoundVolume = 1;
 
     public float EffectSoundVolume
     {
@@ -31,8 +31,8 @@ public class SoundController : MonoBehaviour
         set
         {
             effectSoundVolume = value;
-            // Applies to every pooled source at once, but PlaySoundEffect then sets each new
-            // clip's own volume, which replaces this one.
+            // Applies to every pooled source at once; PlaySoundEffect scales each new clip's own
+            // volume by it.
             foreach (var n in EffectSounds)
             {
                 n.volume = effectSoundVolume;
@@ -71,7 +71,7 @@ public class SoundController : MonoBehaviour
         }
 
         source.clip = ac;
-        source.volume = volume;
+        source.volume = volume * effectSoundVolume;
         source.Play();
         // loop is set after Play; a reused source keeps its old loop value until this line runs.
         source.loop = isLooping;

@@ -32,6 +32,7 @@ public class TimeHandler:IInitializable
                 DateTimeFormatInfo.InvariantInfo,
                 DateTimeStyles.AssumeUniversal);
              Debug.Log(GameStartTime.ToLongTimeString());
+             a.Close();
         }).Timeout(TimeSpan.FromSeconds(10)).DoOnSubscribe(() =>
         {
             Debug.Log("GettingTime");

@@ -456,11 +456,14 @@ public class JobTests : IDisposable
         Host.Click(L1 + "MoveCon/Left", 0.45f);
         Host.Click(L1 + "MoveCon/Right", 0.45f);
         Assert.Equal(2, sound.GetComponents<AudioSource>().Length);
+        SoundController.instance.EffectSoundVolume = 0.5f;
         Host.Click(L1 + "Game/Page1/Bell");
         Host.Click(L1 + "Game/Page1/Bell");
         var bells = sound.GetComponents<AudioSource>().Where(s => s.clip == bell).ToList();
         Assert.Equal(2, bells.Count);
         Assert.All(bells, s => Assert.True(s.isPlaying));
+        // the effect volume scales what each effect asks for
+        Assert.All(bells, s => Assert.Equal(0.5f, s.volume));
         Host.Click(L1 + "Game/Page1/Hush");
         Assert.All(bells, s => Assert.False(s.isPlaying));
         Assert.All(bells, s => Assert.Equal(0, s.volume));

@@ -65,6 +65,10 @@ public class RuleTests : IDisposable
         Host.Drop(1, "i5", "Bag/Combine");
         Assert.Equal("Key bow 1", Host.Sprite(L1 + "Bag/Items/i5"));
         Assert.True(Host.Shown(L1 + "Bag/Items/i5"));
+        // the key is no half of itself
+        Host.Drop(1, "i1", "Bag/Combine");
+        Assert.Equal("Key 1,Key 1,Key blade 1,Key bow 1", Host.Bag(1));
+        Assert.Equal("Key bow 1", Host.Sprite(L1 + "Bag/Items/i5"));
     }
 
     [Fact]
@@ -161,12 +165,13 @@ public class RuleTests : IDisposable
         Host.Click(dialog + "A");
         Assert.True(FrameLoop.QuitRequested);
         Assert.Single(World.Log, l => l == "Log: TalkingDataGA.OnEnd");
+        Assert.DoesNotContain(World.Log, l => l.Contains("Already Acting"));
         // each failed request is an unhandled error, logged as the engine logs one
         World.Log.RemoveAll(l => l.StartsWith("Exception: WebException"));
     }
 
     [Fact]
-    public void NoVideoReadyShowsAMessageAndUnlocksNothing()
+    public void NoVideoReadyShowsAMessageAndNoneOrAFailedOneUnlocksNothing()
     {
         World.Start();
         ASCSDKInterface.Instance.VideoReady = false;
@@ -185,6 +190,13 @@ public class RuleTests : IDisposable
         Host.Click(items + "Pages/page0/item0/locked");
         Host.Click(items + "Detail/ADBtn");
         Assert.True(Host.Shown(Ui + "Message"));
+        Assert.Equal(0, Host.Saved("itemislock0"));
+        Assert.Equal("未解锁", Host.Text(items + "Detail/TextBG/Text"));
+        // nor does a video that fails
+        ASCSDKInterface.Instance.VideoReady = true;
+        ASCSDKInterface.Instance.VideoResult = CallBackStatus.FAILED;
+        Host.Click(items + "Pages/page0/item0/locked");
+        Host.Click(items + "Detail/ADBtn");
         Assert.Equal(0, Host.Saved("itemislock0"));
         Assert.Equal("未解锁", Host.Text(items + "Detail/TextBG/Text"));
     }

@@ -60,6 +60,12 @@ public class ServiceTests
         World.Get<CommandHandler>().Resume();
         World.Idle();
         Assert.Equal("I+ I-", Trace());
+        // a head that runs on through a pause is not started again
+        Queue("J", 5, Type.AddToQueue);
+        World.Get<CommandHandler>().Suspend();
+        World.Get<CommandHandler>().Resume();
+        World.Idle();
+        Assert.Equal("J+ J-", Trace());
     }
 
     [Fact]
