@@ -4,7 +4,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 7-12, 14, 25: nodes built on level 1's shown page, clicked as the player clicks.
+// Nodes built on level 1's shown page, clicked as the player clicks.
 public class NodeTests : System.IDisposable
 {
     readonly Transform page;

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The rules the player-facing jobs rest on, related cases in one test.
+// The rules that what a player does rests on, related cases in one test.
 public class RuleTests : IDisposable
 {
     const string Ui = Host.Ui, End = Host.End;

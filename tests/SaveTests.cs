@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using ColData = SQLExecuteHandler.ColData;
 
-// Jobs 19 and 20: saved state and the SQLite tables.
+// Saved state and the SQLite tables.
 public class SaveTests
 {
     // A level's checkpoint asset, kept in slot 0.

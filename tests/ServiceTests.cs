@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using Type = CommandHandler.ExecuteType;
 
-// Jobs 21, 23, 26, 28 and the command queue.
+// The command queue, dialogs, web look-ups, languages and the two-key dictionary.
 public class ServiceTests
 {
     readonly List<string> trace = new List<string>();

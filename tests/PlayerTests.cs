@@ -81,8 +81,8 @@ public static class Host
         string.Join(",", Enumerable.Range(1, 4).Where(i => Shown(L(n) + "Bag/Items/i" + i)).Select(i => Sprite(L(n) + "Bag/Items/i" + i)));
 }
 
-// One test a player-facing job of shared/jobs.md.
-public class JobTests : IDisposable
+// One test for each thing a player does.
+public class PlayerTests : IDisposable
 {
     const string Ui = Host.Ui, Select = Host.Select, End = Host.End, Col = Host.Col;
     static readonly string L1 = Host.L(1);
