@@ -80,7 +80,7 @@ public class CQDie : NodeCompleteAction
             // LevelManager.LoadLevel saved the level's Start key. Part minutes round up, so 0.2
             // minutes counts as 1.
             TimeSpan t = DateTime.Now - DateTime.Parse(ES3.Load<string>("level" + lm.nowlevel + "Start"));
-            totalMinutes += Mathf.CeilToInt((float)(t.TotalMinutes));
+            totalMinutes += Mathf.CeilToInt((float)t.TotalMinutes);
 
             ES3.Save("level" + lm.nowlevel + "TotalMinutes", totalMinutes);
 

@@ -31,12 +31,12 @@ public class GameMoveCon : MonoBehaviour
         {
             // v is the short side divided by the long side, so 1080x1920 gives 0.5625 and uses
             // 600.
-            v = ((float)Screen.height) / ((float)Screen.width);
+            v = (float)Screen.height / Screen.width;
 
         }
         else if (Screen.height > Screen.width)
         {
-            v = ((float)Screen.width) / ((float)Screen.height);
+            v = (float)Screen.width / Screen.height;
         }
         else
         {

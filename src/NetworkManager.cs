@@ -112,7 +112,7 @@ public class NetworkManager
 
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.LoadXml(result);
-                return (xmlDoc.GetElementsByTagName("query").Item(0).ChildNodes[2].InnerText).ToString();
+                return xmlDoc.GetElementsByTagName("query").Item(0).ChildNodes[2].InnerText;
             }
             return string.Empty;
         }
