@@ -65,8 +65,7 @@ public class CQLevelUnLock : MonoBehaviour
                     transform.GetChild(i).GetChild(2).gameObject.SetActive(false);
                     transform.GetChild(i).Find("lock").gameObject.SetActive(false);
                     Transform star = transform.GetChild(i).GetChild(2);
-                    string unlock = "";
-                    unlock = ES3.Load<string>("unlocked" + index, "-1");
+                    string unlock = ES3.Load<string>("unlocked" + index, "-1");
                     string[] nowlvlcom = unlock.Split(',');
                     string[] allEnd = levelEnds[index - 1].Split('|');
 

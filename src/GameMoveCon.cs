@@ -125,8 +125,6 @@ public class GameMoveCon : MonoBehaviour
                 });
                 leftBtn.SetActive(false);
                 rightBtn.SetActive(true);
-                leftBtn.SetActive(false);
-                rightBtn.SetActive(true);
                 break;
             case 1:
                 onMove = true;
@@ -165,8 +163,6 @@ public class GameMoveCon : MonoBehaviour
                 {
                     onMove = false;
                 });
-                leftBtn.SetActive(false);
-                rightBtn.SetActive(true);
                 leftBtn.SetActive(false);
                 rightBtn.SetActive(true);
                 break;

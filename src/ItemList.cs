@@ -97,7 +97,7 @@ public class ItemList : MonoBehaviour {
                 GameObject.Instantiate(defPage,indexRoot,false);
             }
             // The cell's list index is pagenum + perPage * pageid, e.g. cell 3 on page 2 is 43.
-            GameObject itemGo = CreateItem(curPage.transform, pagenum++,pageid);
+            CreateItem(curPage.transform, pagenum++,pageid);
         }
     }
 

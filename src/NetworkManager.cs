@@ -48,10 +48,9 @@ public class NetworkManager
                 string text1 = text.text.Substring(2);
                 text.Dispose();
 
-                var startDate = DateTime.MinValue;
                 // The millisecond count is added to the epoch converted to local time, so the
                 // result is local, unlike the universal time from the header path.
-                startDate = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+                var startDate = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
                 dt = startDate.AddMilliseconds(Convert.ToDouble(text1));
             }
             return dt;

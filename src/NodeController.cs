@@ -197,18 +197,6 @@ public class NodeController : MonoBehaviour, IPointerClickHandler
             }
         }
 
-        // actions1 is filled but not returned. The incomplete children run through the SelectMany
-        // below.
-        var actions1 = new List<IObservable<Unit>>();
-
-        foreach (var incompleteChild in IncompleteChildNodes.Where(n => (n.gameObject.activeInHierarchy)))
-        {
-            if (incompleteChild.IsComplete)
-                actions1.Add(incompleteChild.OnComplete());
-            else
-                actions1.Add(incompleteChild.OnIncomplete());
-        }
-
         // Incomplete children run after the parallel nodes. Unlike OnComplete, there are no
         // component actions here.
         return actions.WhenAll().SelectMany(IncompleteChildNodes.Where(n => (n.gameObject.activeInHierarchy)).Select(n =>

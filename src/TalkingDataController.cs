@@ -30,8 +30,7 @@ public class TalkingDataController : IInitializable, IDisposable
     public void OnEvent(string EventName)
     {
         // Sent with an empty parameter map, so the event carries only its name.
-        Dictionary<string, object> Dictionary = new Dictionary<string, object>();
-        TalkingDataGA.OnEvent(EventName, Dictionary);
+        TalkingDataGA.OnEvent(EventName, new Dictionary<string, object>());
     }
 
     /// <summary>
@@ -41,10 +40,9 @@ public class TalkingDataController : IInitializable, IDisposable
     /// <param name="EventDic">参数集</param>
     public void OnEvent(string EventName, Dictionary<string, string> EventDic)
     {
-        Dictionary<string, object> EventDictionary = new Dictionary<string, object>();
         // Values are boxed into a new object map for the library; the caller's dictionary is left
         // unchanged, and a null one throws.
-        EventDictionary = EventDic.ToDictionary(n => n.Key, n => n.Value as object);
+        Dictionary<string, object> EventDictionary = EventDic.ToDictionary(n => n.Key, n => n.Value as object);
         TalkingDataGA.OnEvent(EventName, EventDictionary);
     }
 
@@ -55,8 +53,7 @@ public class TalkingDataController : IInitializable, IDisposable
     /// <param name="EventDic">数字类型的参数</param>
     public void OnEvent(string EventName, Dictionary<string, int> EventDic)
     {
-        Dictionary<string, object> EventDictionary = new Dictionary<string, object>();
-        EventDictionary = EventDic.ToDictionary(n => n.Key, n => n.Value as object);
+        Dictionary<string, object> EventDictionary = EventDic.ToDictionary(n => n.Key, n => n.Value as object);
         TalkingDataGA.OnEvent(EventName, EventDictionary);
     }
 
