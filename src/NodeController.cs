@@ -219,8 +219,8 @@ public class NodeController : MonoBehaviour, IPointerClickHandler
         if (NodeHasClickEvent)
         {
             if (GetComponent<CQGetItem>() != null) {
-                // Nodes that carry CQGetItem react only while the bag holds fewer than 4 items.
-                if (BagCon.instance != null && BagCon.instance.items.Count < 4)
+                // Nodes that carry CQGetItem react only while the bag has room.
+                if (BagCon.instance != null && BagCon.instance.items.Count < BagCon.instance.maxcount)
                 {
                     SoundController.instance.PlaySoundEffect(SoundController.instance.acs[0],false,0.64f);
                     if (checkPage)
