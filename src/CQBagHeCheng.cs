@@ -60,35 +60,35 @@ public class CQBagHeCheng : MonoBehaviour {
 							// Each recipe is {a, b, result}; only the pair is listed, so a 2 and 4
 							// pair crafts item 7 in either order, since the held item is removed
 							// from the pair before looking for the dragged one.
-							List<int> cz = new List<int>();
+							List<int> recipe1 = new List<int>();
 							if(BagCon.instance.hecheng1.Length==3)
 							{
-								cz.Add(BagCon.instance.hecheng1[0]);
-								cz.Add(BagCon.instance.hecheng1[1]);
+								recipe1.Add(BagCon.instance.hecheng1[0]);
+								recipe1.Add(BagCon.instance.hecheng1[1]);
 							}
 							
 
-							List<int> cz2 = new List<int>();
+							List<int> recipe2 = new List<int>();
 							if(BagCon.instance.hecheng2.Length==3)
 							{
-								cz2.Add(BagCon.instance.hecheng2[0]);
-								cz2.Add(BagCon.instance.hecheng2[1]);
+								recipe2.Add(BagCon.instance.hecheng2[0]);
+								recipe2.Add(BagCon.instance.hecheng2[1]);
 							}
 							
-							List<int> cz3 = new List<int>();
+							List<int> recipe3 = new List<int>();
 							if(BagCon.instance.hecheng3.Length==3)
 							{
-								cz3.Add(BagCon.instance.hecheng3[0]);
-								cz3.Add(BagCon.instance.hecheng3[1]);
+								recipe3.Add(BagCon.instance.hecheng3[0]);
+								recipe3.Add(BagCon.instance.hecheng3[1]);
 							}
 
 							// Stops a later recipe matching after one has crafted.
-							bool bb=false;
+							bool crafted=false;
 						
-							if(BagCon.instance.hecheng1.Length==3 && cz.Contains(BagCon.instance.hcItem))
+							if(BagCon.instance.hecheng1.Length==3 && recipe1.Contains(BagCon.instance.hcItem))
 							{
-								cz.Remove(BagCon.instance.hcItem);
-								if(cz.Contains(BagCon.instance.selectItem))
+								recipe1.Remove(BagCon.instance.hcItem);
+								if(recipe1.Contains(BagCon.instance.selectItem))
 								{
 									BagCon.instance.items.Remove(BagCon.instance.selectItem);
 									// The slot is cleared a frame later, after GetItem has already
@@ -97,14 +97,14 @@ public class CQBagHeCheng : MonoBehaviour {
 									BagCon.instance.GetItem(BagCon.instance.hecheng1[2]);
 									// Unlocks the result for the collection screen.
 									ES3.Save("itemislock"+BagCon.instance.hecheng1[2],1);
-									bb=true;
+									crafted=true;
 								}
 							}
-							if (BagCon.instance.hecheng2.Length==3 &&  !bb && cz2.Contains(BagCon.instance.hcItem))
+							if (BagCon.instance.hecheng2.Length==3 &&  !crafted && recipe2.Contains(BagCon.instance.hcItem))
 							{
-								cz2.Remove(BagCon.instance.hcItem);
+								recipe2.Remove(BagCon.instance.hcItem);
 
-								if(cz2.Contains(BagCon.instance.selectItem))
+								if(recipe2.Contains(BagCon.instance.selectItem))
 								{
 									BagCon.instance.items.Remove(BagCon.instance.selectItem);
 									StartCoroutine(ZeroHCItem());
@@ -116,15 +116,15 @@ public class CQBagHeCheng : MonoBehaviour {
 									print("合成道具图鉴解锁");
 
 
-									bb=true;
+									crafted=true;
 								}
 							}
-							if (BagCon.instance.hecheng3.Length==3 && !bb && cz3.Contains(BagCon.instance.hcItem))
+							if (BagCon.instance.hecheng3.Length==3 && !crafted && recipe3.Contains(BagCon.instance.hcItem))
 							{
-								cz3.Remove(BagCon.instance.hcItem);
+								recipe3.Remove(BagCon.instance.hcItem);
 								
 								
-								if(cz3.Contains(BagCon.instance.selectItem))
+								if(recipe3.Contains(BagCon.instance.selectItem))
 								{
 									BagCon.instance.items.Remove(BagCon.instance.selectItem);
 									StartCoroutine(ZeroHCItem());

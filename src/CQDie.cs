@@ -13,7 +13,7 @@ using UnityEngine.Networking;
 public class CQDie : NodeCompleteAction
 {
     [Inject]
-    SQLHandler _ch;
+    SQLHandler _sh;
     [Inject]
     GameSceneManager gsm;
     [Inject]
@@ -43,28 +43,28 @@ public class CQDie : NodeCompleteAction
             // The list is a comma string that starts with the sentinel "-1", so a level with no
             // endings parses to one entry and never an empty one.
             string unlock = ES3.Load<string>("unlocked" + lm.nowlevel, "-1");
-            string[] nowlvlunl = unlock.Split(',');
-            bool isred = true;
-            foreach (string item in nowlvlunl)
+            string[] unlockedEnds = unlock.Split(',');
+            bool canAdd = true;
+            foreach (string unlockedEnd in unlockedEnds)
             {
                 // int.Parse throws on an empty or non-numeric entry, so every entry must be a
                 // plain integer.
-                if(int.Parse(item) == tujianIndex)
+                if(int.Parse(unlockedEnd) == tujianIndex)
                 {
-                    isred = false;
+                    canAdd = false;
                     break;
                 }
             }
-            if (isred)
+            if (canAdd)
             {
                 // Appends this ending only once, because the duplicate check above skips endings
                 // already listed.
                 ES3.Save("unlocked" + lm.nowlevel, ES3.Load<string>("unlocked" + lm.nowlevel, "-1") + "," + tujianIndex);
-                string[] nowlvluninlcomp = ES3.Load<string>("unlocked" + lm.nowlevel).Split(',');
+                string[] updatedEnds = ES3.Load<string>("unlocked" + lm.nowlevel).Split(',');
                 string[] allends = Resources.Load<TextAsset>("levelEnds").text.Split('\n')[lm.nowlevel - 1].Split('|');
                 // Length-1 leaves out the "-1" sentinel. For example, "-1,2,5" is 2 endings, and
                 // the level counts as cleared when the row in levelEnds has 2 '|'-separated names.
-                if(nowlvluninlcomp.Length-1 == allends.Length)
+                if(updatedEnds.Length-1 == allends.Length)
                 {
                     ES3.Save("clear" + lm.nowlevel, 1);
                 }
@@ -79,8 +79,8 @@ public class CQDie : NodeCompleteAction
                
             // LevelManager.LoadLevel saved the level's Start key. Part minutes round up, so 0.2
             // minutes counts as 1.
-            TimeSpan t = DateTime.Now - DateTime.Parse(ES3.Load<string>("level" + lm.nowlevel + "Start"));
-            totalMinutes += Mathf.CeilToInt((float)t.TotalMinutes);
+            TimeSpan playTime = DateTime.Now - DateTime.Parse(ES3.Load<string>("level" + lm.nowlevel + "Start"));
+            totalMinutes += Mathf.CeilToInt((float)playTime.TotalMinutes);
 
             ES3.Save("level" + lm.nowlevel + "TotalMinutes", totalMinutes);
 

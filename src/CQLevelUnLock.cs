@@ -66,13 +66,13 @@ public class CQLevelUnLock : MonoBehaviour
                     transform.GetChild(i).Find("lock").gameObject.SetActive(false);
                     Transform star = transform.GetChild(i).GetChild(2);
                     string unlock = ES3.Load<string>("unlocked" + index, "-1");
-                    string[] nowlvlcom = unlock.Split(',');
+                    string[] unlockedEnds = unlock.Split(',');
                     string[] allEnd = levelEnds[index - 1].Split('|');
 
 
                     // Subtracts the "-1" sentinel from the stored ending count. With 3 endings in
                     // levelEnds, "-1,1,2,3" counts as cleared.
-                    if (nowlvlcom.Length - 1 >= allEnd.Length)
+                    if (unlockedEnds.Length - 1 >= allEnd.Length)
                     {
                         star.gameObject.SetActive(true);
                         // Badge images are built only once. On later enables the holder already
@@ -135,10 +135,10 @@ public class CQLevelUnLock : MonoBehaviour
                 transform.GetChild(i).Find("BG").GetComponent<Image>().color = new Color(1,1,1,1);
                 transform.GetChild(i).GetComponent<Button>().enabled = true;
                 string unlock = ES3.Load<string>("unlocked" + index, "-1");
-                string[] nowlvlcom = unlock.Split(',');
-                int finishOrNot = nowlvlcom.Length - 1;
+                string[] unlockedEnds = unlock.Split(',');
+                int unlockedCount = unlockedEnds.Length - 1;
                 transform.GetChild(i).GetChild(2).gameObject.SetActive(false);
-                if (finishOrNot >= levelEnds[index - 1].Split('|').Length)
+                if (unlockedCount >= levelEnds[index - 1].Split('|').Length)
                 {
                     transform.GetChild(i).Find("BG").GetComponent<Image>().color = new Color(1,1,1,1);
 

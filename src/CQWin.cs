@@ -9,7 +9,7 @@ using Zenject;
 /// </summary>
 public class CQWin : NodeCompleteAction
 {
-    [Inject] SQLHandler _ch;
+    [Inject] SQLHandler _sh;
     [Inject] GameSceneManager gsm;
     [Inject] LevelManager lm;
     [Inject] TalkingDataController tdc;
@@ -32,11 +32,11 @@ public class CQWin : NodeCompleteAction
             ES3.Save<int>("endislock" +tujianIndex,1);
             // The unlocked list is a comma string seeded with "-1", so "-1,3,5" holds two real
             // endings; the Length-1 below discounts the seed.
-            string[] lockTujians = ES3.Load<string>("unlocked" + lm.nowlevel, "-1").Split(',');
+            string[] unlockedEnds = ES3.Load<string>("unlocked" + lm.nowlevel, "-1").Split(',');
             bool canAdd = true;
-            foreach (var lockTujian in lockTujians)
+            foreach (var unlockedEnd in unlockedEnds)
             {
-                if(int.Parse(lockTujian)==tujianIndex)
+                if(int.Parse(unlockedEnd)==tujianIndex)
                 {
                     canAdd = false;
                     break;
@@ -45,11 +45,11 @@ public class CQWin : NodeCompleteAction
             if (canAdd)
             {
                 ES3.Save<string>("unlocked" + lm.nowlevel, ES3.Load<string>("unlocked" + lm.nowlevel, "-1") +","+tujianIndex );
-                int unlockTujianLength = ES3.Load<string>("unlocked" + lm.nowlevel).Split(',').Length-1;
+                int unlockedEndCount = ES3.Load<string>("unlocked" + lm.nowlevel).Split(',').Length-1;
                 ES3.Save<int>("newendislock"+ tujianIndex, 0);
                 // The level counts as cleared once the number of unlocked endings equals the '|'
                 // separated entries on this level's line in levelEnds.
-                if (unlockTujianLength == Resources.Load<TextAsset>("levelEnds").text.Split('\n')[lm.nowlevel - 1].Split('|').Length)
+                if (unlockedEndCount == Resources.Load<TextAsset>("levelEnds").text.Split('\n')[lm.nowlevel - 1].Split('|').Length)
                 {
                     ES3.Save<int>("clear"+ lm.nowlevel,  1);
                 }
@@ -70,10 +70,10 @@ public class CQWin : NodeCompleteAction
                 tdc.OnEvent("通关统计", Level);
                 Dictionary<string, int> LevelTime = new Dictionary<string, int>();
                 int timeMinutes = ES3.Load<int>("level" + lm.nowlevel + "TotalMinutes",0);
-                System.TimeSpan Timer = System.DateTime.Now - System.DateTime.Parse(ES3.Load<string>("level" + lm.nowlevel + "Start"));
+                System.TimeSpan playTime = System.DateTime.Now - System.DateTime.Parse(ES3.Load<string>("level" + lm.nowlevel + "Start"));
                 // Minutes are rounded up, so a 30 second session adds 1 minute to the stored
                 // total.
-                timeMinutes += Mathf.CeilToInt((float)Timer.TotalMinutes);
+                timeMinutes += Mathf.CeilToInt((float)playTime.TotalMinutes);
                 ES3.Save<int>("level" + lm.nowlevel + "TotalMinutes",timeMinutes);
                 LevelTime.Add("关卡" + lm.nowlevel, timeMinutes);
                 print("关卡" + lm.nowlevel + "所花费的时间为" + timeMinutes + "分钟");
@@ -83,21 +83,21 @@ public class CQWin : NodeCompleteAction
                 ES3.Save<int>("IsPassedLevel" + lm.nowlevel, 1);
 
                 //未满级数解锁
-                string newlevelGenghuan = "";
+                string newLevels = "";
                 // Rebuilds NewLevels without the current level; empty entries from the trailing
                 // comma are skipped.
-                foreach (var i in ES3.Load<string>("NewLevels").Split(','))
+                foreach (var level in ES3.Load<string>("NewLevels").Split(','))
                 {
-                    if (i != ""&&lm.nowlevel!=int.Parse(i))
+                    if (level != ""&&lm.nowlevel!=int.Parse(level))
                     {
-                        newlevelGenghuan += i + ",";
+                        newLevels += level + ",";
                     }
                 }
                 // nowlockLevel starts at 2 and the level unlocked is nowlockLevel+2, so the first
                 // pass unlocks level 4; growth stops at 23.
                 if (ES3.Load<int>("nowlockLevel", 2) < 23)
                 {
-                    newlevelGenghuan += (ES3.Load<int>("nowlockLevel", 2) + 2) + ",";
+                    newLevels += (ES3.Load<int>("nowlockLevel", 2) + 2) + ",";
                     ES3.Save<int>("nowlockLevel", ES3.Load<int>("nowlockLevel", 2) + 1);
                 }
                 else if (ES3.Load<int>("nowlockLevel", 2) == 23)
@@ -117,10 +117,10 @@ public class CQWin : NodeCompleteAction
                     {
                         Debug.Log("CQWin.cs->93；全通关了！解锁25关！");
                         ES3.Save<int>("nowlockLevel", ES3.Load<int>("nowlockLevel", 2) + 1);
-                        newlevelGenghuan += 25 + ",";
+                        newLevels += 25 + ",";
                     }
                 }
-                ES3.Save<string>("NewLevels", newlevelGenghuan);
+                ES3.Save<string>("NewLevels", newLevels);
 
                 TalkingDataGA.OnEvent("关卡"+ lm.nowlevel, null);
             }

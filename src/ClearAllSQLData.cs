@@ -3,7 +3,7 @@ using Zenject;
 
 public class ClearAllSQLData : NodeCompleteAction
 {
-    [Inject] SQLHandler _ch;
+    [Inject] SQLHandler _sh;
     [Inject] GameSceneManager _gsm;
 
     public override string GetTypeName()
@@ -15,7 +15,7 @@ public class ClearAllSQLData : NodeCompleteAction
     {
         // Deletes every stored record, then resets activation so the scene matches the empty
         // store.
-        _ch.DeleteAllData();
+        _sh.DeleteAllData();
         _gsm.ReSetActivation();
         FinishActing = true;
     }

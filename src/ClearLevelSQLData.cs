@@ -3,7 +3,7 @@ using Zenject;
 
 public class ClearLevelSQLData : NodeCompleteAction
 {
-    [Inject] SQLHandler _ch;
+    [Inject] SQLHandler _sh;
     [Inject] GameSceneManager _gsm;
 
     public bool ClearAll;
@@ -19,9 +19,9 @@ public class ClearLevelSQLData : NodeCompleteAction
         // ClearAll wipes temporary data for every slot; otherwise only SaveSlotId is cleared.
         // System data is kept either way.
         if(ClearAll)
-            _ch.DeleteAllTempData();
+            _sh.DeleteAllTempData();
         else
-            _ch.DeleteTempData(SaveSlotId);
+            _sh.DeleteTempData(SaveSlotId);
         _gsm.ReSetActivation();
         FinishActing = true;
     }

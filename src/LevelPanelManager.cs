@@ -46,15 +46,15 @@ public class LevelPanelManager : MonoBehaviour {
         // NewLevels holds comma-terminated level numbers; empty entries are skipped and the
         // started level dropped, e.g. "3,5,7," at level 5 becomes "3,7,".
         string[] newlevels = ES3.Load<string>("NewLevels", "1,2,3").Split(',');
-        string str = "";
+        string newLevelsLeft = "";
         foreach (var newlevel in newlevels)
         {
             if(newlevel !="" && nowLevel != int.Parse(newlevel))
             {
-                str += newlevel + ",";
+                newLevelsLeft += newlevel + ",";
             }
         }
-        ES3.Save("NewLevels", str);
+        ES3.Save("NewLevels", newLevelsLeft);
         instance.IsSlide = true;
     }
 
