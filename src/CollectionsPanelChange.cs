@@ -26,7 +26,7 @@ public class CollectionsPanelChange : MonoBehaviour {
     /// 显示物品栏
     /// </summary>
     void ShowItemPanel() {
-        isShowEndPanel = true;
+        showEndPanelNext = true;
         itemBtn.GetComponent<Image>().color = Color.white;
         endBtn.GetComponent<Image>().color = new Color(0.5f, 0.5f, 0.5f);
         ItemPanel.gameObject.SetActive(true);
@@ -36,7 +36,7 @@ public class CollectionsPanelChange : MonoBehaviour {
     /// 显示成就
     /// </summary>
     void ShowEndPanel() {
-        isShowEndPanel = false;
+        showEndPanelNext = false;
         endBtn.GetComponent<Image>().color = Color.white;
         itemBtn.GetComponent<Image>().color = new Color(0.5f, 0.5f, 0.5f);
         ItemPanel.gameObject.SetActive(false);
@@ -49,9 +49,9 @@ public class CollectionsPanelChange : MonoBehaviour {
     /// True means the next SwitchPanel call shows the achievements panel; each Show method sets it
     /// to name the panel not currently shown.
     /// </summary>
-    bool isShowEndPanel = true;
+    bool showEndPanelNext = true;
     public void SwitchPanel() {
-        if (isShowEndPanel) {
+        if (showEndPanelNext) {
             ShowEndPanel();
         }
         else {

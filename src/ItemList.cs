@@ -81,23 +81,23 @@ public class ItemList : MonoBehaviour {
     void Init(string[] itemList)
     {
         int pageid = 0;
-        int pagenum = 0;
+        int cellId = 0;
         // The first page exists even for an empty list and is the only one made active.
         GameObject curPage = CreatePage(itemsRoot, pageid);
         curPage.SetActive(true);
         foreach (var item in itemList)
         {
             
-            if (pagenum == perPage)
+            if (cellId == perPage)
             {
-                pagenum = 0;
+                cellId = 0;
                 curPage = CreatePage(itemsRoot, ++pageid);
                 // One index marker per extra page, none for the first. With perPage 20 and 45
                 // lines: pages of 20, 20 and 5 cells and two markers.
                 GameObject.Instantiate(defPage,indexRoot,false);
             }
-            // The cell's list index is pagenum + perPage * pageid, e.g. cell 3 on page 2 is 43.
-            CreateItem(curPage.transform, pagenum++,pageid);
+            // The cell's list index is cellId + perPage * pageid, e.g. cell 3 on page 2 is 43.
+            CreateItem(curPage.transform, cellId++,pageid);
         }
     }
 
@@ -201,36 +201,36 @@ public class ItemList : MonoBehaviour {
                 // Only state 1 shows the sprite; state 2 still shows the locked cover here.
                 if(ES3.Load(itemSource + GetItemIndex(itemId), -1) == 1)
                 {
-                    GameObject mask = itemTe.Find("mask/item").gameObject;
+                    GameObject itemGo = itemTe.Find("mask/item").gameObject;
                     // Refreshes repeat on every enable, so components are added only when absent.
-                    if (mask.GetComponent<Image>() == null)
+                    if (itemGo.GetComponent<Image>() == null)
                     {
-                        mask.AddComponent<Image>();
+                        itemGo.AddComponent<Image>();
                     }
-                    if (mask.GetComponent<Button>() == null)
+                    if (itemGo.GetComponent<Button>() == null)
                     {
-                        mask.AddComponent<Button>();
+                        itemGo.AddComponent<Button>();
                     }
-                    mask.GetComponent<Image>().sprite = GetCQSprite(itemId);
-                    mask.GetComponent<Button>().onClick.AddListener(() =>
+                    itemGo.GetComponent<Image>().sprite = GetCQSprite(itemId);
+                    itemGo.GetComponent<Button>().onClick.AddListener(() =>
                     {
                         itemDetail.gameObject.SetActive(true);
                         ShowItemDetail(itemId);
                         ES3.Save(newItemData + GetItemIndex(itemId), 1);
                     }
                     );
-                    mask.SetActive(true);
+                    itemGo.SetActive(true);
                     itemTe.Find("locked").gameObject.SetActive(false);
                     if (isItem)
                     {
-                        mask.GetComponent<RectTransform>().sizeDelta = itemSize;
-                        mask.GetComponent<Image>().preserveAspect = true;
-                        mask.transform.localScale = Vector3.one;
+                        itemGo.GetComponent<RectTransform>().sizeDelta = itemSize;
+                        itemGo.GetComponent<Image>().preserveAspect = true;
+                        itemGo.transform.localScale = Vector3.one;
                     }
                     else
                     {
-                        mask.GetComponent<Image>().SetNativeSize();
-                        mask.transform.localScale = itemScale;
+                        itemGo.GetComponent<Image>().SetNativeSize();
+                        itemGo.transform.localScale = itemScale;
                     }
                     // A missing key reads as 1, so only an explicit 0 shows the label.
                     if(ES3.Load(newItemData + GetItemIndex(itemId), 1) == 0)

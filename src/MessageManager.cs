@@ -40,15 +40,16 @@ public class MessageManager : IInitializable
     {
         // Each received message becomes its own coroutine command; the handler state is checked
         // only when the command actually runs.
-        MessageBroker.Default.Receive<TwoChoiceMessage>().Subscribe(_ =>
+        MessageBroker.Default.Receive<TwoChoiceMessage>().Subscribe(message =>
         {
             _ch.ExecuteCommand(Observable
-                .FromCoroutine<TwoChoiceMessage>(n => ShowTwoChoiceMessage(n, _)).AsUnitObservable(), _.ExecuteType);
+                .FromCoroutine<TwoChoiceMessage>(observer => ShowTwoChoiceMessage(observer, message)).AsUnitObservable(),
+                message.ExecuteType);
         });
-        MessageBroker.Default.Receive<ImageMessage>().Subscribe(_ =>
+        MessageBroker.Default.Receive<ImageMessage>().Subscribe(message =>
         {
-            _ch.ExecuteCommand(Observable.FromCoroutine<ImageMessage>(n => ShowImageMessage(n, _)).AsUnitObservable(),
-                _.ExecuteType);
+            _ch.ExecuteCommand(Observable.FromCoroutine<ImageMessage>(observer => ShowImageMessage(observer, message)).AsUnitObservable(),
+                message.ExecuteType);
         });
     }
 

@@ -41,17 +41,17 @@ public class NetworkManager
             {
                 // Only reached when the first server answers with a status other than OK; the
                 // reply is expected to hold a millisecond count after a two-character prefix.
-                var text = await Task.Factory.StartNew(()=>
+                var www = await Task.Factory.StartNew(()=>
                 {
                     return new WWW("http://www.hko.gov.hk/cgi-bin/gts/time5a.pr?a=1");
                 });
-                string text1 = text.text.Substring(2);
-                text.Dispose();
+                string milliseconds = www.text.Substring(2);
+                www.Dispose();
 
                 // The millisecond count is added to the epoch converted to local time, so the
                 // result is local, unlike the universal time from the header path.
                 var startDate = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-                dt = startDate.AddMilliseconds(Convert.ToDouble(text1));
+                dt = startDate.AddMilliseconds(Convert.ToDouble(milliseconds));
             }
             return dt;
         }

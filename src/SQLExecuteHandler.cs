@@ -220,19 +220,19 @@ public class SQLExecuteHandler
     /// </summary>
     public IEnumerable<IList<ColData>> GetAllData(string SQL_TABLE_NAME, IEnumerable<ColData> ColDatas)
     {
-        List<ColData> temp = ColDatas.ToList();
+        List<ColData> columns = ColDatas.ToList();
         _command.CommandText = "SELECT * FROM " + SQL_TABLE_NAME;
         _reader = _command.ExecuteReader();
         try
         {
             while (_reader.Read())
             {
-                for (int i = 0; i < temp.Count; i++)
+                for (int i = 0; i < columns.Count; i++)
                 {
-                    temp[i].Value = _reader.GetString(i);
+                    columns[i].Value = _reader.GetString(i);
                 }
 
-                yield return temp;
+                yield return columns;
             }
         }
         finally

@@ -23,16 +23,16 @@ public class TimeHandler:IInitializable
         req.UserAgent = "Mozilla/5.0 (compatible; MSIE 10.0; Windows NT 6.1; Trident/6.0)";
         req.ContentType = "application/x-www-form-urlencoded";
         req.CachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.NoCacheNoStore);
-        _ch.ExecuteCommand(req.GetResponseAsObservable().Do((a) =>
+        _ch.ExecuteCommand(req.GetResponseAsObservable().Do((response) =>
         {
              // The Date header is in RFC 1123 form in GMT; AssumeUniversal marks it UTC before
              // conversion.
-             GameStartTime = DateTime.ParseExact(a.Headers["date"],
+             GameStartTime = DateTime.ParseExact(response.Headers["date"],
                 "ddd, dd MMM yyyy HH:mm:ss 'GMT'", 
                 DateTimeFormatInfo.InvariantInfo,
                 DateTimeStyles.AssumeUniversal);
              Debug.Log(GameStartTime.ToLongTimeString());
-             a.Close();
+             response.Close();
         }).Timeout(TimeSpan.FromSeconds(10)).DoOnSubscribe(() =>
         {
             Debug.Log("GettingTime");
@@ -46,11 +46,11 @@ public class TimeHandler:IInitializable
     private void BackupGetTimeMethod()
     {
         _ch.ExecuteCommand(ObservableWWW.Get("http://www.hko.gov.hk/cgi-bin/gts/time5a.pr?a=1")
-            .Timeout(TimeSpan.FromSeconds(10)).Do((a) =>
+            .Timeout(TimeSpan.FromSeconds(10)).Do((reply) =>
             {
                 GameStartTime = TimeZone.CurrentTimeZone.ToLocalTime(
                     new DateTime(1970, 1, 1)).
-                    AddMilliseconds(Convert.ToDouble(a.Substring(2)));
+                    AddMilliseconds(Convert.ToDouble(reply.Substring(2)));
                 Debug.Log(GameStartTime.ToLongTimeString());
             }).DoOnSubscribe(() =>
             {
